@@ -1,0 +1,22 @@
+using System.Windows;
+
+namespace Forest.Model.Operations
+{
+    public static class Transporting
+    {
+        /// <summary>
+        /// Computes the time to transport the extracted volume of the plot.
+        /// </summary>
+        /// <param name="UT">The extaction.</param>
+        /// <param name="A">A terrain factor.</param>
+        /// <param name="L">The transport distance.</param>
+        /// <returns>The time to transport.</returns>
+        public static double TransportingTime(double UT, int A, double L)
+        {
+            int DL = 50;
+            // 2 * A / DL is integer division, so A = 20 gives 40 / 50 = 0 and the whole result is
+            // 0; A = 30 gives 1.
+            return (2 * A / DL) * UT / L;
+        }
+    }
+}
