@@ -122,23 +122,23 @@ namespace Solsaren {
 		}
 
 		/// <summary>
-		/// TreeLength uses the tree-parts factors, every other cutting method the Grot factors;
+		/// WholeTrees uses the tree-parts factors, every other cutting method the Grot factors;
 		/// tonDM and unknown units return 1.
 		/// </summary>
 		public double ConversionFactor(Forest.BioUnit u, Forest.CuttingMethod m) {
 
 			switch (u) {
 				case Forest.BioUnit.MWh:
-					return m == Forest.CuttingMethod.TreeLength ? CFTreePartsMWh : CFGrotMWh;
+					return m == Forest.CuttingMethod.WholeTrees ? CFTreePartsMWh : CFGrotMWh;
 
 				case Forest.BioUnit.tonDM:
 					return 1;
 
 				case Forest.BioUnit.m3loose:
-					return m == Forest.CuttingMethod.TreeLength ? CFTreePartsm3s : CFGrotm3s;
+					return m == Forest.CuttingMethod.WholeTrees ? CFTreePartsm3s : CFGrotm3s;
 
 				case Forest.BioUnit.m3solid:
-					return m == Forest.CuttingMethod.TreeLength ? CFTreePartsm3f : CFGrotm3f;
+					return m == Forest.CuttingMethod.WholeTrees ? CFTreePartsm3f : CFGrotm3f;
 
 				default:
 					return 1;

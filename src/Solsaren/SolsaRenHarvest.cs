@@ -46,7 +46,7 @@ namespace Solsaren
         {
             try
             {
-                _xDefault = XDocument.Load(ExecutablePath + "\\Config\\" + Country + ".xml");
+                _xDefault = XDocument.Load(Path.Combine(ExecutablePath, "Config", Country + ".xml"));
             }
             catch (System.Xml.XmlException xe)
             {
@@ -153,7 +153,7 @@ namespace Solsaren
                     Currency = xElement.Elements("Currency").First().Value;
                     // Every session starts on final felling, whatever activity was selected
                     // before.
-                    Activity = Activity.FinalFelling;
+                    Activity = Forest.Activity.FinalFelling;
                 }
                 catch (Exception ex)
                 {
@@ -475,7 +475,7 @@ namespace Solsaren
         {
             try
             {
-                XDocument xdoc = XDocument.Load(ExecutablePath + "\\Config\\Country.xml");
+                XDocument xdoc = XDocument.Load(Path.Combine(ExecutablePath, "Config", "Country.xml"));
                 // Expects Root/Countrys/Country elements; if the Countrys element is absent this
                 // throws a NullReferenceException, which the XmlException catch does not handle.
                 Countrys = xdoc.Root.Element("Countrys").Elements("Country").Select(c =>

@@ -64,12 +64,12 @@ namespace Solsaren {
 				return _saleLocation;
 			}
 
-			// Changing the sale location also resets HasTransporting and IsChipped: StandInPiles
+			// Changing the sale location also resets HasTransporting and IsChipped: Roadside
 			// means no transport, PlantGateLoose means no chipping.
 			set {
 				if (value != _saleLocation) {
 					_saleLocation = value;
-					HasTransporting = value != Forest.SaleLocation.StandInPiles;
+					HasTransporting = value != Forest.SaleLocation.Roadside;
 					IsChipped = value != Forest.SaleLocation.PlantGateLoose;
 					OnPropertyChanged("SaleLocation");
 				}
@@ -560,7 +560,7 @@ namespace Solsaren {
 		private double MeanProduction() {
 
 			// Resolved by name, so a public MeanProduction method must exist for every value of
-			// Forest.Trees; Broadleaf has none here, so GetMethod returns null and Invoke throws.
+			// Forest.Trees.
 			string methodName = "MeanProduction" + DominantTree;
 			double k = (double)GetType().GetMethod(methodName).Invoke(this, null);
 			k = AdjustEq15To19(k);
@@ -612,6 +612,11 @@ namespace Solsaren {
 
 			return k;
 		}
+
+		/// <summary>
+		/// Broadleaf is read on the spruce scale, as the SiteIndex setter reads a B site index.
+		/// </summary>
+		public double MeanProductionBroadleaf() => MeanProductionSpruce();
 
 		private double Barkd() {
 			return Forest.Model.Stand.Assortment.BarkD(((Forest.Trees)this._dominantTree).ToString(), Dgvpb());

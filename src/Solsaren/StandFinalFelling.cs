@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using Custom.DataType;
 using Custom.TableData;
 using Forest;
-using Forest.Model.Economics;
 using Forest.Model.Operations;
 using Forest.Model.Stand;
 
@@ -491,6 +490,7 @@ namespace Solsaren
 		/// <summary>Gets or sets a value indicating whether this instance is valid.</summary>
 		/// <value>
 		///   <c>true</c> if this instance is valid; otherwise, <c>false</c>.</value>
+		[System.Xml.Serialization.XmlIgnore]
 		public bool IsValid { get; set; }
 
 		/// <summary>

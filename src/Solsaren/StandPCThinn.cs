@@ -6,7 +6,6 @@ using System.Globalization;
 using Forest;
 using Forest.Model.Stand;
 using Forest.Model.Operations;
-using Forest.Model.Cost;
 namespace Solsaren
 {
     public class StandPCThinn : Stand
@@ -572,6 +571,7 @@ namespace Solsaren
         }
         public string WarningMessage { get; set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public bool IsValid { get; set; }
 
         public CuttingMethod CuttingMethod {
@@ -593,7 +593,7 @@ namespace Solsaren
                     _harvesterSize = value;
                     // Any harvester choice other than the harvester head counts as the small
                     // machine.
-                    IsSmallMachine = (value != HarvesterSize.HarvesterHeadCutting);
+                    IsSmallMachine = (value != HarvesterSize.Standard);
                     OnPropertyChanged("HarvesterSize");
                 }
             }
@@ -612,7 +612,7 @@ namespace Solsaren
             get {
                 // With the harvester head the cutting method is forced on, and it stays on after
                 // switching away until it is set explicitly.
-                if (HarvesterSize == HarvesterSize.HarvesterHeadCutting)
+                if (HarvesterSize == HarvesterSize.Standard)
                 {
                     _isCuttingMethodEnabled = true;
                 }
@@ -692,7 +692,7 @@ namespace Solsaren
             // productivity of zero gives infinity, but that value is replaced when the harvester
             // head is selected.
             double productivity = 1 / SmallMachineProductivity;
-            if (HarvesterSize == HarvesterSize.HarvesterHeadCutting)
+            if (HarvesterSize == HarvesterSize.Standard)
             {
                 // Stems removed per hectare; it feeds the harvester time model together with the
                 // mean removed tree volume.
@@ -751,9 +751,9 @@ namespace Solsaren
             _logisticData.Data.Add(new Custom.DataType.Variable("BiomassPrice", "Biomass price", BioPriceUnit, BioPrice));
             // The report lists the cutting method for harvester-head cutting and the productivity
             // for small machines, matching the branch taken in CalculateCuttingTime.
-            if (HarvesterSize == HarvesterSize.HarvesterHeadCutting)
+            if (HarvesterSize == HarvesterSize.Standard)
             {
-                if (CuttingMethod == CuttingMethod.WholeTree)
+                if (CuttingMethod == CuttingMethod.WholeTrees)
                 {
                     _logisticData.Data.Add(new Custom.DataType.Variable("HarvestingMethod", "Harvesting method", "Whole trees"));
                 }

@@ -206,9 +206,9 @@ namespace Solsaren
         {
             get
             {
-                // With no sale location the biomass is not transported, so transport costs
+                // Sold at the roadside the biomass is not transported, so transport costs
                 // nothing.
-                if (SaleLocation == SaleLocation.None) return 0;
+                if (SaleLocation == SaleLocation.Roadside) return 0;
                 return (int)(TransportingTime * TransporterCost);
             }
         }
@@ -348,7 +348,7 @@ namespace Solsaren
             get
             {
                 // Example: 1500 stems at 40 % intensity gives 900.
-                return (int)(StemTotal * (1.0 - ThinnIntensity * 0.01));
+                return (int)(StemTotal * (100 - ThinnIntensity) * 0.01);
             }
         }
 
@@ -571,6 +571,7 @@ namespace Solsaren
             if (IsValid != isvalid) IsValid = isvalid;
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public bool IsValid { get; set; }
         public string WarningMessage { get; set; }
 
@@ -655,9 +656,9 @@ namespace Solsaren
             _logisticData.Data.Add(new Variable("ForwardingDistance", "Forwarding distance", "m", ForwardingDist)); 
             _logisticData.Data.Add(new Variable("ForwarderCost", "Forwarder cost", ForwarderCostUnit, ForwarderUnitCost));
             _logisticData.Data.Add(new Variable("BiomassPrice", "Biomass price", BioPriceUnit, BioPrice)); 
-            // Without a sale location there is no transport or chipping, so those rows are left
+            // At the roadside there is no transport or chipping, so those rows are left
             // out.
-            if (SaleLocation == SaleLocation.None)
+            if (SaleLocation == SaleLocation.Roadside)
             {
                 return _logisticData;
             }

@@ -11,14 +11,13 @@ namespace Forest.Model.Operations
         /// <param name="A">A terrain factor.</param>
         /// <param name="L">Loadexplanation.</param>
         /// <returns>The time to carry.</returns>
-        public static double FinalFellingForwardingTime(double UT, int A, double L)
+        public static double FinalFellingForwardingTime(double UT, double A, double L)
         {
             double V = 0.75;
             // UT = 100 gives (65 + 379) * 0.75 / 100 = 3.33.
             double Pb = (65.0 + 3.79 * UT) * V / UT;
             int Db = 60;
-            // Integer A is promoted to double by multiplying with 2, so no truncation happens; L =
-            // 0 divides by zero.
+            // A is a double, so no truncation happens; L = 0 divides by zero.
             double T = 2 * A / (Db * L);
             return (Pb + T) / 60;
         }

@@ -11,11 +11,11 @@ namespace Forest.Model.Operations
         /// <param name="A">A terrain factor.</param>
         /// <param name="L">The transport distance.</param>
         /// <returns>The time to transport.</returns>
-        public static double TransportingTime(double UT, int A, double L)
+        public static double TransportingTime(double UT, double A, double L)
         {
             int DL = 50;
-            // 2 * A / DL is integer division, so A = 20 gives 40 / 50 = 0 and the whole result is
-            // 0; A = 30 gives 1.
+            // 2 * A / DL is a double division, so A = 20 gives 40 / 50 = 0.8 hours for the round
+            // trip.
             return (2 * A / DL) * UT / L;
         }
     }
