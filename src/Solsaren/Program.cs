@@ -81,7 +81,6 @@ namespace Solsaren {
 			}
 
 			if (manager.ConfigFile != null) {
-				manager.Config = harvest;
 				manager.Save();
 			}
 
