@@ -79,6 +79,12 @@ namespace Solsaren {
 			if (!stand.IsValid) {
 				Console.WriteLine("Warning: " + stand.WarningMessage);
 			}
+			object model = stand;
+			foreach (System.Reflection.PropertyInfo property in model.GetType().GetProperties()) {
+				if (property.PropertyType == typeof(Integer) && property.GetValue(model) is Integer field && field.HasWarning) {
+					Console.WriteLine("Warning, " + property.Name + ": " + field.WarningMessage);
+				}
+			}
 
 			if (manager.ConfigFile != null) {
 				manager.Save();

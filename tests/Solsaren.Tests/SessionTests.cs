@@ -81,6 +81,7 @@ namespace Solsaren.Tests {
 			// 75 m³ of pine now: 39.87 t DM/ha, 70 % of 39.9 = 27.93 t chipped at 120 SEK/t.
 			Assert.Matches(@"Chipping\s+3351\s+33510", output);
 			Assert.Contains("Warning: Unreasonably share. Valid value 95-100", output);
+			Assert.Contains("Warning, TotalVolShare: Unreasonably share. Valid value 95-100", output);
 		}
 	}
 }
