@@ -64,7 +64,7 @@ namespace Solsaren {
 			// and no error is raised.
 			if (Config.GetType().IsSerializable) {
 
-				StreamWriter streamWriter = File.CreateText(ConfigFile);
+				using StreamWriter streamWriter = File.CreateText(ConfigFile);
 				XmlSerializer serializer = new XmlSerializer(Config.GetType());
 				serializer.Serialize(streamWriter, Config);
 				streamWriter.Close();
@@ -79,7 +79,9 @@ namespace Solsaren {
 			}
 
 			Version min = new Version("1.0.0.0");
-			Version legacy = new Version(version);
+			if (!Version.TryParse(version, out Version legacy)) {
+				return false;
+			}
 
 			// Indata är inte kompatibel med aktuell version om min > legacy
 			return (min.CompareTo(legacy) > 0) ? false : true;

@@ -17,6 +17,7 @@ namespace Solsaren {
 		private int _minimumSawtimberTopDiameter;
 		private int _minimumConventionalThinningDiameter;
 
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 		protected void OnPropertyChanged(string name) {
 

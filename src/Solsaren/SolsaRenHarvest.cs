@@ -12,6 +12,7 @@ using System.Xml.Linq;
 using Forest;
 using Custom;
 using System.Diagnostics;
+using System.Globalization;
 
 namespace Solsaren
 {
@@ -338,14 +339,14 @@ namespace Solsaren
                 {
                     Settings = new Setting() { Country = Country };
 
-                    // double.Parse uses the current culture, so a decimal point may be read
-                    // differently under a culture whose decimal separator is a comma.
-                    Settings.CFGrotMWh = double.Parse(xSettings.Element("ConversionFactor").Elements("Grot1tonDMtoMWh").First().Value);
-                    Settings.CFGrotm3s = double.Parse(xSettings.Element("ConversionFactor").Elements("Grot1tonDMtom3s").First().Value);
-                    Settings.CFGrotm3f = double.Parse(xSettings.Element("ConversionFactor").Elements("Grot1tonDMtom3f").First().Value);
-                    Settings.CFTreePartsMWh = double.Parse(xSettings.Element("ConversionFactor").Elements("TreeParts1tonDMtoMWh").First().Value);
-                    Settings.CFTreePartsm3s = double.Parse(xSettings.Element("ConversionFactor").Elements("TreeParts1tonDMtom3s").First().Value);
-                    Settings.CFTreePartsm3f = double.Parse(xSettings.Element("ConversionFactor").Elements("TreeParts1tonDMtom3f").First().Value);
+                    // The factors are written with a decimal point, so they are read with the
+                    // invariant culture, whatever the machine's culture.
+                    Settings.CFGrotMWh = double.Parse(xSettings.Element("ConversionFactor").Elements("Grot1tonDMtoMWh").First().Value, CultureInfo.InvariantCulture);
+                    Settings.CFGrotm3s = double.Parse(xSettings.Element("ConversionFactor").Elements("Grot1tonDMtom3s").First().Value, CultureInfo.InvariantCulture);
+                    Settings.CFGrotm3f = double.Parse(xSettings.Element("ConversionFactor").Elements("Grot1tonDMtom3f").First().Value, CultureInfo.InvariantCulture);
+                    Settings.CFTreePartsMWh = double.Parse(xSettings.Element("ConversionFactor").Elements("TreeParts1tonDMtoMWh").First().Value, CultureInfo.InvariantCulture);
+                    Settings.CFTreePartsm3s = double.Parse(xSettings.Element("ConversionFactor").Elements("TreeParts1tonDMtom3s").First().Value, CultureInfo.InvariantCulture);
+                    Settings.CFTreePartsm3f = double.Parse(xSettings.Element("ConversionFactor").Elements("TreeParts1tonDMtom3f").First().Value, CultureInfo.InvariantCulture);
 
                     // The minimum diameters are read as integers from a value attribute, unlike
                     // the conversion factors, which come from element text.
@@ -394,6 +395,7 @@ namespace Solsaren
             }
         }
 
+        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
         public List<Custom.Country> Countrys { get; set; }

@@ -284,6 +284,7 @@ namespace Solsaren {
 
 		#region PropertyChanged
 
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		protected void OnPropertyChanged(string name) {

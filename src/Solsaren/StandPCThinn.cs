@@ -38,9 +38,9 @@ namespace Solsaren
             Stem stem = new Stem() { DBH = MeanDiameterRemoved };
             double bp, t, k;
 
-            // Mix holds the shares last written by either a before or an after setter, so these
-            // guards follow whichever share was set last.
-            if (Mix[0] != 0)
+            // Every species with stems before thinning gets its per-tree biomass, also when all of
+            // it is removed (a share of zero after thinning).
+            if (StemNumPine != 0)
             {
                 // Pine and spruce combine three branch/foliage terms with one subtracted; birch
                 // adds two. Keep each species' own term set.
@@ -50,14 +50,14 @@ namespace Solsaren
                 k = t * 0.05;
                 Biomass[0] = (int)(bp + t + k);
             }
-            if (Mix[1] != 0)
+            if (StemNumSpruce != 0)
             {
                 bp = BiomassFunction.MarklundSpruce11(stem) - BiomassFunction.MarklundSpruce15(stem) + BiomassFunction.MarklundSpruce19(stem);
                 t = BiomassFunction.MarklundSpruce1(stem);
                 k = t * 0.05;
                 Biomass[1] = (int)(bp + t + k);
             }
-            if (Mix[2] != 0)
+            if (StemNumBroadleaf != 0)
             {
                 bp = BiomassFunction.MarklundBirch11(stem) + BiomassFunction.MarklundBirch15(stem);
                 t = BiomassFunction.MarklundBirch1(stem);
@@ -80,8 +80,8 @@ namespace Solsaren
 
 
             // Biomass entries are per-tree values that were truncated to int; the 0.001 factor
-            // turns the sum into tons DM per hectare. A species whose Mix share is zero keeps its
-            // earlier Biomass entry, but its removed count should then be zero as well.
+            // turns the sum into tons DM per hectare. A species with no stems before thinning keeps
+            // its earlier Biomass entry, but its removed count should then be zero as well.
             double extBio = (numPine * Biomass[0] + numSpruce * Biomass[1] + numBroadleaf * Biomass[2]) * 0.001;
 
             ExtractableBiomass = Math.Round(extBio,1);
@@ -520,7 +520,7 @@ namespace Solsaren
                             StemNumPineAfterIC.WarningMessage = warnMessage;
                         } else {
                             StemNumPineAfterIC.HasWarning = false;
-                            StemNumPineAfterIC.HasWarning = false;
+                            StemNumPineAfterIC.WarningMessage = null;
                         }
                         TotalStemNumAfter.Value = arg.NewValue + StemNumSpruceAfterIC.Value + StemNumBroadleafAfterIC.Value;
                     }
@@ -530,7 +530,7 @@ namespace Solsaren
                             StemNumSpruceAfterIC.WarningMessage = warnMessage;
                         } else {
                             StemNumSpruceAfterIC.HasWarning = false;
-                            StemNumSpruceAfterIC.HasWarning = false;
+                            StemNumSpruceAfterIC.WarningMessage = null;
                         }
                         TotalStemNumAfter.Value = StemNumPineAfterIC.Value + arg.NewValue + StemNumBroadleafAfterIC.Value;
                     }
@@ -540,7 +540,7 @@ namespace Solsaren
                             StemNumBroadleafAfterIC.WarningMessage = warnMessage;
                         } else {
                             StemNumBroadleafAfterIC.HasWarning = false;
-                            StemNumBroadleafAfterIC.HasWarning = false;
+                            StemNumBroadleafAfterIC.WarningMessage = null;
                         }
                         TotalStemNumAfter.Value = StemNumPineAfterIC.Value + StemNumSpruceAfterIC.Value + arg.NewValue;
                     }
@@ -652,8 +652,10 @@ namespace Solsaren
                 // Inverts the quadratic mean diameter: d_before² = p·d_removed² + (1−p)·d_after²,
                 // with p the removed share (ThinnIntensity/100). Example: 10 cm before, 12 cm
                 // after, 40 % intensity gives sqrt((100 − 0.6·144)/0.4) = sqrt(34) ≈ 5.8 cm. At
-                // ThinnIntensity 0 the divisor is zero, and if the retained trees carry more basal
-                // area than the stand had, the root argument goes negative and the result is NaN.
+                // ThinnIntensity 0 no tree is removed and the diameter is 0; if the retained trees
+                // carry more basal area than the stand had, the root argument goes negative and
+                // the result is NaN.
+                if (ThinnIntensity == 0) return 0;
                 return Math.Sqrt((Math.Pow(MeanDiameter, 2) - (1 - 0.01 * ThinnIntensity) * Math.Pow(MeanDiameterAfter, 2)) / (0.01 * ThinnIntensity));
 
             }

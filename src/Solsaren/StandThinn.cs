@@ -36,10 +36,10 @@ namespace Solsaren
             double bm;
             double bAdd;
             
-            // Per-stem biomass is only refreshed for species with a nonzero share. A species at
-            // zero keeps whatever value the Biomass array already holds, and that value still
-            // enters the sum below.
-            if (Mix[(int)Trees.Pine] != 0)
+            // Per-stem biomass is refreshed for every species with stems before thinning, also when
+            // all of it is removed. A species with none keeps whatever value the Biomass array
+            // already holds, and that value still enters the sum below.
+            if (StemNumPine != 0)
             {
                 // Each species combines its own set of Marklund functions at the removed-tree mean
                 // diameter. Pine and spruce subtract one term, while birch adds its two. The
@@ -48,13 +48,13 @@ namespace Solsaren
                 bAdd = BiomassFunction.MarklundPine1(stem) * 0.05;//Additional biomass, 5% of stem wood biomass.
                 Biomass[(int)Trees.Pine] = (int)(bm + bAdd);
             }
-            if (Mix[(int)Trees.Spruce] != 0)
+            if (StemNumSpruce != 0)
             {
                 bm = BiomassFunction.MarklundSpruce11(stem) - BiomassFunction.MarklundSpruce15(stem) + BiomassFunction.MarklundSpruce19(stem);
                 bAdd = BiomassFunction.MarklundSpruce1(stem) * 0.05;
                 Biomass[(int)Trees.Spruce] = (int)(bm + bAdd);
             }
-            if (Mix[(int)Trees.Broadleaf] != 0)
+            if (StemNumBroadleaf != 0)
             {
                 bm = (BiomassFunction.MarklundBirch11(stem) + BiomassFunction.MarklundBirch15(stem)) ;
                 bAdd = BiomassFunction.MarklundBirch1(stem) * 0.05;
@@ -514,7 +514,7 @@ namespace Solsaren
                         else
                         {
                             StemNumPineAfterIC.HasWarning = false;
-                            StemNumPineAfterIC.HasWarning = false;
+                            StemNumPineAfterIC.WarningMessage = null;
                         }
                         // The total after thinning is checked against the same 95–100 range as the
                         // total before.
@@ -531,7 +531,7 @@ namespace Solsaren
                         else
                         {
                             StemNumSpruceAfterIC.HasWarning = false;
-                            StemNumSpruceAfterIC.HasWarning = false;
+                            StemNumSpruceAfterIC.WarningMessage = null;
                         }
                         TotalStemNumAfter.Value = StemNumPineAfterIC.Value + amessage.NewValue + StemNumBroadleafAfterIC.Value;
                     }
@@ -546,7 +546,7 @@ namespace Solsaren
                         else
                         {
                             StemNumBroadleafAfterIC.HasWarning = false;
-                            StemNumBroadleafAfterIC.HasWarning = false;
+                            StemNumBroadleafAfterIC.WarningMessage = null;
                         }
                         TotalStemNumAfter.Value = StemNumPineAfterIC.Value + StemNumSpruceAfterIC.Value + amessage.NewValue;
                     }
@@ -593,8 +593,9 @@ namespace Solsaren
             {
                 // Removed-tree mean diameter from the quadratic-mean balance: D² before = p·Dr² +
                 // (1−p)·Da², with p = intensity/100. Example: D=15, Da=16, intensity 40 gives
-                // sqrt((225 − 0.6·256)/0.4) = sqrt(178.5) ≈ 13.4 cm. Intensity 0 divides by zero,
-                // and Da too large for D gives the root of a negative number (NaN).
+                // sqrt((225 − 0.6·256)/0.4) = sqrt(178.5) ≈ 13.4 cm. Intensity 0 removes no tree
+                // and gives 0, and Da too large for D gives the root of a negative number (NaN).
+                if (ThinnIntensity == 0) return 0;
                 return Math.Sqrt((Math.Pow(MeanDiameter, 2) - (1 - 0.01 * ThinnIntensity) * Math.Pow(MeanDiameterAfter, 2)) / (0.01 * ThinnIntensity));
             }
         }

@@ -47,12 +47,14 @@ namespace Solsaren.Tests {
 		[Fact]
 		public void Assortments_YieldsAndBark() {
 
-			// 1 − 0.86/(20 − 6), 1 − 0.31/14, capped at 0.98 for large trees.
-			Assert.Equal(0.938571, Assortment.G3M(20, 6).Roundwood, 5);
+			// 1 − 0.86/(20 − 6), 1 − 0.31/14, capped at 0.98 for large trees; each call its own.
+			Assortment.Sortment g3m = Assortment.G3M(20, 6);
 			Assert.Equal(0.98, Assortment.G3M(200, 6).Roundwood);
+			Assert.Equal(0.938571, g3m.Roundwood, 5);
 			Assert.Equal(0.977857, Assortment.GFALL(20, 6).Roundwood, 5);
 			// 0.86 − 0.6·15/25 + 0.009·25 − 0.001·15
 			Assert.Equal(0.71, Assortment.Timber(25, 15).Timber, 6);
+			Assert.Equal(0, Assortment.G3M(20, 6).Timber);
 			Assert.Equal(0.15, Assortment.BarkD("Spruce", 0.2), 6);
 			Assert.Equal(0.13, Assortment.BarkD("Birch", 0.2), 6);
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Forest;
@@ -73,11 +74,18 @@ namespace Solsaren.Tests {
 		[Fact]
 		public void Settings_ExportTheSixConversionFactors() {
 
-			XElement settings = Sessions.New().GetSettings();
+			// Read the same under a culture with a decimal comma.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("sv-SE");
+			try {
+				XElement settings = Sessions.New().GetSettings();
 
-			Assert.Equal("BasicSettings", settings.Name);
-			Assert.Equal(new[] { "4.9", "6.7", "2.4", "4.8", "6.3", "2.3" }, settings.Elements().Select(e => e.Value));
-			Assert.Equal("CFTreePartsm3s", settings.Elements().ElementAt(4).Name);
+				Assert.Equal("BasicSettings", settings.Name);
+				Assert.Equal(new[] { "4.9", "6.7", "2.4", "4.8", "6.3", "2.3" }, settings.Elements().Select(e => e.Value));
+				Assert.Equal("CFTreePartsm3s", settings.Elements().ElementAt(4).Name);
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Theory]

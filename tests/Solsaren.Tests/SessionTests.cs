@@ -51,6 +51,7 @@ namespace Solsaren.Tests {
 
 		[Theory]
 		[InlineData("<Version>[^<]*", "<Version>0.9.0.0")]
+		[InlineData("<Version>[^<]*", "<Version>1.x")]
 		[InlineData("<Settings>.*</Settings>", "")]
 		[InlineData("</SolsaRenHarvest>", "")]
 		public void Load_RefusesAnOldIncompleteOrBrokenSession(string pattern, string replacement) {

@@ -153,6 +153,26 @@ namespace Solsaren.Tests {
 		}
 
 		[Fact]
+		public void Thinnings_ASpeciesRemovedWhole_CountsItsBiomass() {
+
+			SolsaRenHarvest harvest = Sessions.New();
+			harvest.ThinnStand.StemNumPineAfter = 60;
+			harvest.ThinnStand.StemNumBroadleafAfter = 0;
+			harvest.ThinnStand.CalculateBiomass();
+			harvest.PCThinnStand.StemNumSpruceAfter = 30;
+			harvest.PCThinnStand.StemNumBroadleafAfter = 0;
+			harvest.PCThinnStand.CalculateBiomass();
+
+			// Thinning: 132 pine, 168 spruce and all 120 broadleaf stems of 6, 10 and 11 kg.
+			Assert.Equal(3.8, harvest.ThinnStand.ExtractableBiomass);
+			// Pre-commercial thinning: 750 pine, 450 spruce and all 300 broadleaf of 6, 8 and 10 kg.
+			Assert.Equal(11.1, harvest.PCThinnStand.ExtractableBiomass);
+			// No tree is removed at intensity 0.
+			harvest.ThinnStand.ThinnIntensity = 0;
+			Assert.Equal(0, harvest.ThinnStand.MeanDiameterRemoved);
+		}
+
+		[Fact]
 		public void Thinning_ShareAfterOutside95To100_MakesTheStandInvalid() {
 
 			StandThinn stand = Sessions.New().ThinnStand;

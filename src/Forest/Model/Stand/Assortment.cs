@@ -10,8 +10,8 @@ namespace Forest.Model.Stand
     public static class Assortment
     {
         /// <summary>
-        /// One shared instance is returned by every method below, so each call overwrites fields
-        /// that earlier callers still hold, and concurrent calls share it.
+        /// An empty Sortment; the methods below each return a new instance of their own, so a
+        /// call never changes what an earlier caller holds.
         /// </summary>
         public static readonly Sortment _sortment = new Sortment();
         public class Sortment
@@ -38,17 +38,18 @@ namespace Forest.Model.Stand
         public static Sortment G3M(double dgvub, int minimumPulpwoodTopDiameter)
         {
             int mindia = minimumPulpwoodTopDiameter;
+            Sortment sortment = new Sortment();
             // Yield rises toward 1 as dgvub grows past mindia; with dgvub 20 and mindia 6 it is 1
-            // - 0.86/14 = 0.939. At dgvub equal to mindia this divides by zero, and below it the
-            // yield goes past 1.
+            // - 0.86/14 = 0.939. At dgvub equal to mindia this divides by zero (negative
+            // infinity, floored at 0 below), and below it the yield goes past 1.
             double roundwoodyield = 1 - 0.86 / (dgvub - mindia);
             // Caps the share at 0.98 so a large diameter never reports the whole volume as
             // roundwood.
             if (roundwoodyield > 0.98) roundwoodyield = 0.98;
-            // Only Roundwood is written; Pulpwood and Timber keep whatever an earlier call left in
-            // the shared instance.
-            _sortment.Roundwood = roundwoodyield;
-            return _sortment;
+            if (roundwoodyield < 0) roundwoodyield = 0;
+            // Only Roundwood is written; Pulpwood and Timber stay 0.
+            sortment.Roundwood = roundwoodyield;
+            return sortment;
         }
 
         /// <summary>
@@ -57,12 +58,14 @@ namespace Forest.Model.Stand
         public static Sortment GFALL(double dgvub, int minimumPulpwoodTopDiameter)
         {
             int mindia = minimumPulpwoodTopDiameter;
+            Sortment sortment = new Sortment();
             // Same form as G3M with a smaller constant, so the yield nears the 0.98 cap sooner;
             // with dgvub 20 and mindia 6 it is 1 - 0.31/14 = 0.978.
             double roundwoodyield = 1 - 0.31 / (dgvub - mindia);
             if (roundwoodyield > 0.98) roundwoodyield = 0.98;
-            _sortment.Roundwood = roundwoodyield;
-            return _sortment;
+            if (roundwoodyield < 0) roundwoodyield = 0;
+            sortment.Roundwood = roundwoodyield;
+            return sortment;
         }
 
         /// <summary>
@@ -72,13 +75,14 @@ namespace Forest.Model.Stand
         public static Sortment Timber(double dgvub, int minimumSawtimberTopDiameter)
         {
             int mindia = minimumSawtimberTopDiameter;
+            Sortment sortment = new Sortment();
 
             // With mindia 15 and dgvub 25: 0.86 - 0.36 + 0.225 - 0.015 = 0.71. There is no clamp,
             // so a small dgvub against a large mindia gives a negative share.
             double timber = 0.86 - 0.6 * mindia / dgvub + 0.009 * dgvub - 0.001 * mindia;
 
-            _sortment.Timber = timber;
-            return _sortment;
+            sortment.Timber = timber;
+            return sortment;
         }
 
         /// <summary>
