@@ -9,11 +9,6 @@ namespace Forest.Model.Stand
     /// </summary>
     public static class Assortment
     {
-        /// <summary>
-        /// An empty Sortment; the methods below each return a new instance of their own, so a
-        /// call never changes what an earlier caller holds.
-        /// </summary>
-        public static readonly Sortment _sortment = new Sortment();
         public class Sortment
         {
             /// <summary>
