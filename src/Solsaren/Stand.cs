@@ -669,19 +669,19 @@ namespace Solsaren {
 			}
 
 			var scale = 1.7067 + 1.0474 * DgvPB * 10 * 0.88;
-			var swwweb1 = 4.6889 - 0.9985 * Math.Log(30);
-			var Oinetrava1 = Math.Pow(17.6 / scale, Math.Exp(swwweb1));
-			var Oinetrava2 = Math.Pow(44.0 / scale, Math.Exp(swwweb1));
+			var logShape = 4.6889 - 0.9985 * Math.Log(30);
+			var shareAboveLower = Math.Pow(17.6 / scale, Math.Exp(logShape));
+			var shareAboveUpper = Math.Pow(44.0 / scale, Math.Exp(logShape));
 
-			Oinetrava1 = Math.Exp(-Oinetrava1);
-			Oinetrava2 = Math.Exp(-Oinetrava2);
+			shareAboveLower = Math.Exp(-shareAboveLower);
+			shareAboveUpper = Math.Exp(-shareAboveUpper);
 
-			return (int)(stems * (Oinetrava1 - Oinetrava2));
+			return (int)(stems * (shareAboveLower - shareAboveUpper));
 		}
 
 		private int DiameterDistributionWeibullSpruce() {
 
-			int stems = (int)this.StemTotal * this.Mix[1] / 100;
+			int stems = StemTotal * Mix[1] / 100;
 
 			if (stems < 1) {
 				return 0;
@@ -689,13 +689,13 @@ namespace Solsaren {
 
 			var scale = 0.6514 + 1.053 * DgvPB * 10 * 0.88;
 			// Age must be positive, since Math.Log(0) is negative infinity.
-			var swwweb1 = 4.7336 - 0.9887 * Math.Log(34) - 0.0217 * Math.Log(Age);
-			var Oinetrava1 = Math.Pow(17.6 / scale, Math.Exp(swwweb1));
-			var Oinetrava2 = Math.Pow(44.0 / scale, Math.Exp(swwweb1));
-			Oinetrava1 = Math.Exp(-Oinetrava1);
-			Oinetrava2 = Math.Exp(-Oinetrava2);
+			var logShape = 4.7336 - 0.9887 * Math.Log(34) - 0.0217 * Math.Log(Age);
+			var shareAboveLower = Math.Pow(17.6 / scale, Math.Exp(logShape));
+			var shareAboveUpper = Math.Pow(44.0 / scale, Math.Exp(logShape));
+			shareAboveLower = Math.Exp(-shareAboveLower);
+			shareAboveUpper = Math.Exp(-shareAboveUpper);
 
-			return (int)(stems * (Oinetrava1 - Oinetrava2));
+			return (int)(stems * (shareAboveLower - shareAboveUpper));
 		}
 
 		// Konvertera diameter till höjd för dominanta träslaget
