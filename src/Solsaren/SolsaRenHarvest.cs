@@ -179,102 +179,102 @@ namespace Solsaren
         {
             if (xStandData.Name == "StandsData" && xStandData.Descendants().Count() > 0)
             {
-                XElement sstandElement = null;
+                XElement standElement = null;
                 // All three stand nodes and each listed child are required: any missing element
                 // makes a null dereference, which ends the process in the catch below.
                 try
                 {
                     #region Read Final Felling Node Data
-                    sstandElement = xStandData.Element("FinalFelling");
+                    standElement = xStandData.Element("FinalFelling");
                     // The int and double casts on an XAttribute throw FormatException for
                     // non-numeric text, so fractional values are only accepted where the cast is
                     // to double.
-                    FinalFellingStand.Area = (int)sstandElement.Element("Area").Attribute("value");
-                    FinalFellingStand.Age = (int)sstandElement.Element("Age").Attribute("value");
-                    FinalFellingStand.Vol = (int)sstandElement.Element("Vol").Attribute("value");
-                    FinalFellingStand.VolPine = (int)sstandElement.Element("VolPine").Attribute("value");
-                    FinalFellingStand.VolSpruce = (int)sstandElement.Element("VolSpruce").Attribute("value");
-                    FinalFellingStand.VolBroadleaf = (int)sstandElement.Element("VolBroadleaf").Attribute("value");
-                    FinalFellingStand.ExtractQuota = (int)sstandElement.Element("ExtractQuota").Attribute("value");
+                    FinalFellingStand.Area = (int)standElement.Element("Area").Attribute("value");
+                    FinalFellingStand.Age = (int)standElement.Element("Age").Attribute("value");
+                    FinalFellingStand.Vol = (int)standElement.Element("Vol").Attribute("value");
+                    FinalFellingStand.VolPine = (int)standElement.Element("VolPine").Attribute("value");
+                    FinalFellingStand.VolSpruce = (int)standElement.Element("VolSpruce").Attribute("value");
+                    FinalFellingStand.VolBroadleaf = (int)standElement.Element("VolBroadleaf").Attribute("value");
+                    FinalFellingStand.ExtractQuota = (int)standElement.Element("ExtractQuota").Attribute("value");
                     // The first ForwarderLoad child is taken as a text tag, not a number.
-                    FinalFellingStand.ForwarderLoadTag = sstandElement.Element("Forwarding").Elements("ForwarderLoad").First().Value;
-                    FinalFellingStand.ForwarderUnitCost = (int)sstandElement.Element("Forwarding").Element("ForwarderCost").Attribute("value");
-                    FinalFellingStand.ForwarderCostUnit = (string)sstandElement.Element("Forwarding").Element("ForwarderCost").Attribute("unit");
-                    FinalFellingStand.ForwardingDist = (int)sstandElement.Element("Forwarding").Element("ForwardingDist").Attribute("value");
+                    FinalFellingStand.ForwarderLoadTag = standElement.Element("Forwarding").Elements("ForwarderLoad").First().Value;
+                    FinalFellingStand.ForwarderUnitCost = (int)standElement.Element("Forwarding").Element("ForwarderCost").Attribute("value");
+                    FinalFellingStand.ForwarderCostUnit = (string)standElement.Element("Forwarding").Element("ForwarderCost").Attribute("unit");
+                    FinalFellingStand.ForwardingDist = (int)standElement.Element("Forwarding").Element("ForwardingDist").Attribute("value");
                     // The sale location is always reset to roadside, whatever the file says.
                     FinalFellingStand.SaleLocation = SaleLocation.Roadside;
-                    FinalFellingStand.BioPrice = (int)sstandElement.Element("BioPrice").Attribute("value");
+                    FinalFellingStand.BioPrice = (int)standElement.Element("BioPrice").Attribute("value");
                     // Keeps only the part after the first slash of the unit, so "EUR/MWh" gives
                     // "MWh"; a unit without a slash throws and stops the process.
-                    FinalFellingStand.BioPriceUnit = Regex.Split((string)sstandElement.Element("BioPrice").Attribute("unit"), "/")[1];
-                    FinalFellingStand.ChippingUnitCost = (int)sstandElement.Element("Chipping").Element("ChippingCost").Attribute("value");
-                    FinalFellingStand.ChippingUnitCostUnit = (string)sstandElement.Element("Chipping").Element("ChippingCost").Attribute("unit");
-                    FinalFellingStand.DistanceToPlantGate = (int)sstandElement.Element("Transport").Element("DistanceToPlantGate").Attribute("value");
-                    FinalFellingStand.TransporterCost = (int)sstandElement.Element("Transport").Element("TransporterCost").Attribute("value");
-                    FinalFellingStand.TransporterCostUnit = (string)sstandElement.Element("Transport").Element("TransporterCost").Attribute("unit");
+                    FinalFellingStand.BioPriceUnit = Regex.Split((string)standElement.Element("BioPrice").Attribute("unit"), "/")[1];
+                    FinalFellingStand.ChippingUnitCost = (int)standElement.Element("Chipping").Element("ChippingCost").Attribute("value");
+                    FinalFellingStand.ChippingUnitCostUnit = (string)standElement.Element("Chipping").Element("ChippingCost").Attribute("unit");
+                    FinalFellingStand.DistanceToPlantGate = (int)standElement.Element("Transport").Element("DistanceToPlantGate").Attribute("value");
+                    FinalFellingStand.TransporterCost = (int)standElement.Element("Transport").Element("TransporterCost").Attribute("value");
+                    FinalFellingStand.TransporterCostUnit = (string)standElement.Element("Transport").Element("TransporterCost").Attribute("unit");
                     #endregion
 
                     #region Read PCThinn Node Data
-                    sstandElement = xStandData.Element("PCThinn");
-                    PCThinnStand.Area = (int)sstandElement.Element("Area").Attribute("value");
-                    PCThinnStand.Age = (int)sstandElement.Element("Age").Attribute("value");
-                    PCThinnStand.StemTotal = (int)sstandElement.Element("StemTotal").Attribute("value");
+                    standElement = xStandData.Element("PCThinn");
+                    PCThinnStand.Area = (int)standElement.Element("Area").Attribute("value");
+                    PCThinnStand.Age = (int)standElement.Element("Age").Attribute("value");
+                    PCThinnStand.StemTotal = (int)standElement.Element("StemTotal").Attribute("value");
                     // The file's StemShare values are stored into StemNum properties as they
                     // stand.
-                    PCThinnStand.StemNumPine = (int)sstandElement.Element("StemSharePine").Attribute("value");
-                    PCThinnStand.StemNumSpruce = (int)sstandElement.Element("StemShareSpruce").Attribute("value");
-                    PCThinnStand.StemNumBroadleaf = (int)sstandElement.Element("StemShareBroadleaf").Attribute("value");
-                    PCThinnStand.MeanDiameter = (double)sstandElement.Element("MeanDiameter").Attribute("value");
-                    PCThinnStand.ThinnIntensity = (int)sstandElement.Element("ThinnIntensity").Attribute("value");
-                    PCThinnStand.StemNumPineAfter = (int)sstandElement.Element("StemSharePineAfter").Attribute("value");
-                    PCThinnStand.StemNumSpruceAfter = (int)sstandElement.Element("StemShareSpruceAfter").Attribute("value");
-                    PCThinnStand.StemNumBroadleafAfter = (int)sstandElement.Element("StemShareBroadleafAfter").Attribute("value");
-                    PCThinnStand.MeanDiameterAfter = (double)sstandElement.Element("MeanDiameterAfter").Attribute("value");
-                    PCThinnStand.HarvesterCost = (int)sstandElement.Element("Harvesting").Element("HarvesterCost").Attribute("value");
-                    PCThinnStand.HarvesterCostUnit = (string)sstandElement.Element("Harvesting").Element("HarvesterCost").Attribute("unit");
+                    PCThinnStand.StemNumPine = (int)standElement.Element("StemSharePine").Attribute("value");
+                    PCThinnStand.StemNumSpruce = (int)standElement.Element("StemShareSpruce").Attribute("value");
+                    PCThinnStand.StemNumBroadleaf = (int)standElement.Element("StemShareBroadleaf").Attribute("value");
+                    PCThinnStand.MeanDiameter = (double)standElement.Element("MeanDiameter").Attribute("value");
+                    PCThinnStand.ThinnIntensity = (int)standElement.Element("ThinnIntensity").Attribute("value");
+                    PCThinnStand.StemNumPineAfter = (int)standElement.Element("StemSharePineAfter").Attribute("value");
+                    PCThinnStand.StemNumSpruceAfter = (int)standElement.Element("StemShareSpruceAfter").Attribute("value");
+                    PCThinnStand.StemNumBroadleafAfter = (int)standElement.Element("StemShareBroadleafAfter").Attribute("value");
+                    PCThinnStand.MeanDiameterAfter = (double)standElement.Element("MeanDiameterAfter").Attribute("value");
+                    PCThinnStand.HarvesterCost = (int)standElement.Element("Harvesting").Element("HarvesterCost").Attribute("value");
+                    PCThinnStand.HarvesterCostUnit = (string)standElement.Element("Harvesting").Element("HarvesterCost").Attribute("unit");
                     // Cutting method and harvester size are fixed here rather than read from the
                     // file.
                     PCThinnStand.CuttingMethod =  CuttingMethod.WholeTrees;
                     PCThinnStand.HarvesterSize = HarvesterSize.Standard;
-                    PCThinnStand.SmallMachineProductivity = (double)sstandElement.Element("Harvesting").Element("SmallMachineProductivity").Attribute("value");
-                    PCThinnStand.ForwarderUnitCost = (int)sstandElement.Element("Forwarding").Element("ForwarderCost").Attribute("value");
-                    PCThinnStand.ForwarderCostUnit = (string)sstandElement.Element("Forwarding").Element("ForwarderCost").Attribute("unit");
-                    PCThinnStand.ForwardingDist = (int)sstandElement.Element("Forwarding").Element("ForwardingDist").Attribute("value");
+                    PCThinnStand.SmallMachineProductivity = (double)standElement.Element("Harvesting").Element("SmallMachineProductivity").Attribute("value");
+                    PCThinnStand.ForwarderUnitCost = (int)standElement.Element("Forwarding").Element("ForwarderCost").Attribute("value");
+                    PCThinnStand.ForwarderCostUnit = (string)standElement.Element("Forwarding").Element("ForwarderCost").Attribute("unit");
+                    PCThinnStand.ForwardingDist = (int)standElement.Element("Forwarding").Element("ForwardingDist").Attribute("value");
                     PCThinnStand.SaleLocation = SaleLocation.Roadside;
-                    PCThinnStand.BioPrice = (int)sstandElement.Element("BioPrice").Attribute("value");
-                    PCThinnStand.BioPriceUnit = Regex.Split((string)sstandElement.Element("BioPrice").Attribute("unit"), "/")[1];
-                    PCThinnStand.ChippingUnitCost = (int)sstandElement.Element("Chipping").Element("ChippingCost").Attribute("value");
-                    PCThinnStand.ChippingUnitCostUnit = (string)sstandElement.Element("Chipping").Element("ChippingCost").Attribute("unit");
-                    PCThinnStand.DistanceToPlantGate = (int)sstandElement.Element("Transport").Element("DistanceToPlantGate").Attribute("value");
-                    PCThinnStand.TransporterCost = (int)sstandElement.Element("Transport").Element("TransporterCost").Attribute("value");
-                    PCThinnStand.TransporterCostUnit = (string)sstandElement.Element("Transport").Element("TransporterCost").Attribute("unit");
+                    PCThinnStand.BioPrice = (int)standElement.Element("BioPrice").Attribute("value");
+                    PCThinnStand.BioPriceUnit = Regex.Split((string)standElement.Element("BioPrice").Attribute("unit"), "/")[1];
+                    PCThinnStand.ChippingUnitCost = (int)standElement.Element("Chipping").Element("ChippingCost").Attribute("value");
+                    PCThinnStand.ChippingUnitCostUnit = (string)standElement.Element("Chipping").Element("ChippingCost").Attribute("unit");
+                    PCThinnStand.DistanceToPlantGate = (int)standElement.Element("Transport").Element("DistanceToPlantGate").Attribute("value");
+                    PCThinnStand.TransporterCost = (int)standElement.Element("Transport").Element("TransporterCost").Attribute("value");
+                    PCThinnStand.TransporterCostUnit = (string)standElement.Element("Transport").Element("TransporterCost").Attribute("unit");
                     #endregion
 
                     #region Read Thinn Node Data
-                    sstandElement = xStandData.Element("Thinn");
-                    ThinnStand.Area = (int)sstandElement.Element("Area").Attribute("value");
-                    ThinnStand.Age = (int)sstandElement.Element("Age").Attribute("value");
-                    ThinnStand.StemTotal = (int)sstandElement.Element("StemTotal").Attribute("value");
-                    ThinnStand.StemNumPine = (int)sstandElement.Element("StemSharePine").Attribute("value");
-                    ThinnStand.StemNumSpruce = (int)sstandElement.Element("StemShareSpruce").Attribute("value");
-                    ThinnStand.StemNumBroadleaf = (int)sstandElement.Element("StemShareBroadleaf").Attribute("value");
-                    ThinnStand.MeanDiameter = (double)sstandElement.Element("MeanDiameter").Attribute("value");
-                    ThinnStand.ThinnIntensity = (int)sstandElement.Element("ThinnIntensity").Attribute("value");
-                    ThinnStand.StemNumPineAfter = (int)sstandElement.Element("StemSharePineAfter").Attribute("value");
-                    ThinnStand.StemNumSpruceAfter = (int)sstandElement.Element("StemShareSpruceAfter").Attribute("value");
-                    ThinnStand.StemNumBroadleafAfter = (int)sstandElement.Element("StemShareBroadleafAfter").Attribute("value");
-                    ThinnStand.MeanDiameterAfter = (double)sstandElement.Element("MeanDiameterAfter").Attribute("value");
-                    ThinnStand.ForwarderUnitCost = (int)sstandElement.Element("Forwarding").Element("ForwarderCost").Attribute("value");
-                    ThinnStand.ForwarderCostUnit = (string)sstandElement.Element("Forwarding").Element("ForwarderCost").Attribute("unit");
-                    ThinnStand.ForwardingDist = (int)sstandElement.Element("Forwarding").Element("ForwardingDist").Attribute("value");
+                    standElement = xStandData.Element("Thinn");
+                    ThinnStand.Area = (int)standElement.Element("Area").Attribute("value");
+                    ThinnStand.Age = (int)standElement.Element("Age").Attribute("value");
+                    ThinnStand.StemTotal = (int)standElement.Element("StemTotal").Attribute("value");
+                    ThinnStand.StemNumPine = (int)standElement.Element("StemSharePine").Attribute("value");
+                    ThinnStand.StemNumSpruce = (int)standElement.Element("StemShareSpruce").Attribute("value");
+                    ThinnStand.StemNumBroadleaf = (int)standElement.Element("StemShareBroadleaf").Attribute("value");
+                    ThinnStand.MeanDiameter = (double)standElement.Element("MeanDiameter").Attribute("value");
+                    ThinnStand.ThinnIntensity = (int)standElement.Element("ThinnIntensity").Attribute("value");
+                    ThinnStand.StemNumPineAfter = (int)standElement.Element("StemSharePineAfter").Attribute("value");
+                    ThinnStand.StemNumSpruceAfter = (int)standElement.Element("StemShareSpruceAfter").Attribute("value");
+                    ThinnStand.StemNumBroadleafAfter = (int)standElement.Element("StemShareBroadleafAfter").Attribute("value");
+                    ThinnStand.MeanDiameterAfter = (double)standElement.Element("MeanDiameterAfter").Attribute("value");
+                    ThinnStand.ForwarderUnitCost = (int)standElement.Element("Forwarding").Element("ForwarderCost").Attribute("value");
+                    ThinnStand.ForwarderCostUnit = (string)standElement.Element("Forwarding").Element("ForwarderCost").Attribute("unit");
+                    ThinnStand.ForwardingDist = (int)standElement.Element("Forwarding").Element("ForwardingDist").Attribute("value");
                     ThinnStand.SaleLocation = SaleLocation.Roadside;
-                    ThinnStand.BioPrice = (int)sstandElement.Element("BioPrice").Attribute("value");
-                    ThinnStand.BioPriceUnit = Regex.Split((string)sstandElement.Element("BioPrice").Attribute("unit"), "/")[1];
-                    ThinnStand.ChippingUnitCost = (int)sstandElement.Element("Chipping").Element("ChippingCost").Attribute("value");
-                    ThinnStand.ChippingUnitCostUnit = (string)sstandElement.Element("Chipping").Element("ChippingCost").Attribute("unit");
-                    ThinnStand.DistanceToPlantGate = (int)sstandElement.Element("Transport").Element("DistanceToPlantGate").Attribute("value");
-                    ThinnStand.TransporterCost = (int)sstandElement.Element("Transport").Element("TransporterCost").Attribute("value");
-                    ThinnStand.TransporterCostUnit = (string)sstandElement.Element("Transport").Element("TransporterCost").Attribute("unit");
+                    ThinnStand.BioPrice = (int)standElement.Element("BioPrice").Attribute("value");
+                    ThinnStand.BioPriceUnit = Regex.Split((string)standElement.Element("BioPrice").Attribute("unit"), "/")[1];
+                    ThinnStand.ChippingUnitCost = (int)standElement.Element("Chipping").Element("ChippingCost").Attribute("value");
+                    ThinnStand.ChippingUnitCostUnit = (string)standElement.Element("Chipping").Element("ChippingCost").Attribute("unit");
+                    ThinnStand.DistanceToPlantGate = (int)standElement.Element("Transport").Element("DistanceToPlantGate").Attribute("value");
+                    ThinnStand.TransporterCost = (int)standElement.Element("Transport").Element("TransporterCost").Attribute("value");
+                    ThinnStand.TransporterCostUnit = (string)standElement.Element("Transport").Element("TransporterCost").Attribute("unit");
                     #endregion
                 }
                 catch (Exception ex)
