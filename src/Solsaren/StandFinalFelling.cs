@@ -589,7 +589,7 @@ namespace Solsaren
 		{
 			_logisticData.Data.Clear();
 			_logisticData.Data.Add(new Variable("ForwardingDistance", "Forwarding distance", "m", ForwardingDist));
-			_logisticData.Data.Add(new Variable("ForwarderLoad", "Forwarder load", "m³ f", Convert.ToDouble(ForwarderLoad)));
+			_logisticData.Data.Add(new Variable("ForwarderLoad", "Forwarder load", "m³ f", ForwarderLoad));
 			_logisticData.Data.Add(new Variable("BiomassPrice", "Biomass price", BioPriceUnit, BioPrice));
 			_logisticData.Data.Add(new Variable("ForwarderCost", "Forwarder cost", ForwarderCostUnit, ForwarderUnitCost));
 
