@@ -142,21 +142,21 @@ namespace Solsaren
             CostTable.Update("chipping", "ha2", ChippingCostTotal);
             CostTable.Update("transport", "ha1", TransportingCost);
             CostTable.Update("transport", "ha2", TransportingCostTotal);
-            var sumSE = ForwardingCost + ChippingCost + TransportingCost;
-            var sumTotalSE = ForwardingCostTotal + ChippingCostTotal + TransportingCostTotal;
-            CostTable.Update("subtotal", "ha1", sumSE);
-            CostTable.Update("subtotal", "ha2", sumTotalSE);
+            var subTotal = ForwardingCost + ChippingCost + TransportingCost;
+            var subTotalTotal = ForwardingCostTotal + ChippingCostTotal + TransportingCostTotal;
+            CostTable.Update("subtotal", "ha1", subTotal);
+            CostTable.Update("subtotal", "ha2", subTotalTotal);
 
             // Revenue is truncated to whole units before the net result is taken, so the cost
             // table's net revenue matches its integer cost rows.
-            var s1 = (int)Revenue;
-            var s2 = (int)RevenueTotal;
-            CostTable.Update("Revenue", "ha1", s1);
-            CostTable.Update("Revenue", "ha2", s2);
+            var revenue = (int)Revenue;
+            var revenueTotal = (int)RevenueTotal;
+            CostTable.Update("Revenue", "ha1", revenue);
+            CostTable.Update("Revenue", "ha2", revenueTotal);
             // Net revenue per hectare and for the whole area is revenue minus the sum of
             // forwarding, chipping and transport costs.
-            CostTable.Update("Net revenue", "ha1", s1 - sumSE); 
-            CostTable.Update("Net revenue", "ha2", s2 - sumTotalSE);
+            CostTable.Update("Net revenue", "ha1", revenue - subTotal); 
+            CostTable.Update("Net revenue", "ha2", revenueTotal - subTotalTotal);
         }
 
         public string ForwardingTimeText
@@ -259,8 +259,7 @@ namespace Solsaren
             set 
             {
                 // The mix array mirrors the share entered. The before and after setters both write
-                // the same Mix slot, so whichever was set last is what CalculateBiomass tests for
-                // a zero share.
+                // the same Mix slot, so it holds whichever was set last.
                 if (value != StemNumPineIC.Value)
                 {
                     StemNumPineIC.Value = value;
