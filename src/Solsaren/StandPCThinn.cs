@@ -48,21 +48,21 @@ namespace Solsaren
                 t = BiomassFunction.MarklundPine1(stem);
                 // Adds 5 % of the stem term on top of stem plus branch terms.
                 k = t * 0.05;
-                Biomass[0] = (int)(bp + t + k);
+                Biomass[(int)Trees.Pine] = (int)(bp + t + k);
             }
             if (StemNumSpruce != 0)
             {
                 bp = BiomassFunction.MarklundSpruce11(stem) - BiomassFunction.MarklundSpruce15(stem) + BiomassFunction.MarklundSpruce19(stem);
                 t = BiomassFunction.MarklundSpruce1(stem);
                 k = t * 0.05;
-                Biomass[1] = (int)(bp + t + k);
+                Biomass[(int)Trees.Spruce] = (int)(bp + t + k);
             }
             if (StemNumBroadleaf != 0)
             {
                 bp = BiomassFunction.MarklundBirch11(stem) + BiomassFunction.MarklundBirch15(stem);
                 t = BiomassFunction.MarklundBirch1(stem);
                 k = t * 0.05;
-                Biomass[2] = (int)(bp + t + k);
+                Biomass[(int)Trees.Broadleaf] = (int)(bp + t + k);
             }
 
             int stemTotalBefore = StemTotal;
@@ -82,7 +82,7 @@ namespace Solsaren
             // Biomass entries are per-tree values that were truncated to int; the 0.001 factor
             // turns the sum into tons DM per hectare. A species with no stems before thinning keeps
             // its earlier Biomass entry, but its removed count should then be zero as well.
-            double extBio = (numPine * Biomass[0] + numSpruce * Biomass[1] + numBroadleaf * Biomass[2]) * 0.001;
+            double extBio = (numPine * Biomass[(int)Trees.Pine] + numSpruce * Biomass[(int)Trees.Spruce] + numBroadleaf * Biomass[(int)Trees.Broadleaf]) * 0.001;
 
             ExtractableBiomass = Math.Round(extBio,1);
 
@@ -146,8 +146,8 @@ namespace Solsaren
             //calculate recovery time
             CuttingTime = CalculateCuttingTime(ExtractedBiomass * cf1);
             ForwardingTime = CalculateForwardingTime(ExtractedBiomass * cf1);
-            double UT = (SaleLocation == SaleLocation.PlantGateLoose) ? cf2 : cf1;
-            TransportingTime = CalculateTransportingTime(ExtractedBiomass * UT);
+            double transportFactor = (SaleLocation == SaleLocation.PlantGateLoose) ? cf2 : cf1;
+            TransportingTime = CalculateTransportingTime(ExtractedBiomass * transportFactor);
 
             //fill the table
             CostTable.Update("harvesting", "ha1", HarvestingCost);
@@ -161,19 +161,19 @@ namespace Solsaren
             // Each cost is truncated to int on its own, so the subtotal can differ from the
             // rounded sum of the exact costs.
             int oneHaTotal = HarvestingCost + ForwardingCost + ChippingCost + TransportingCost;
-            int haAdjacentTotal = HarvestingCostTotal + ForwardingCostTotal + ChippingCostTotal + TransportingCostTotal;
+            int areaTotal = HarvestingCostTotal + ForwardingCostTotal + ChippingCostTotal + TransportingCostTotal;
             CostTable.Update("subtotal", "ha1", oneHaTotal);
-            CostTable.Update("subtotal", "ha2", haAdjacentTotal);
+            CostTable.Update("subtotal", "ha2", areaTotal);
 
             // Revenue must already have been set by CalculateRevenue; this method does not call
             // it.
             int revOneHa = (int)Revenue;
-            int revAdjacentPatch = (int)RevenueTotal;
+            int revArea = (int)RevenueTotal;
             CostTable.Update("Revenue", "ha1", revOneHa);
-            CostTable.Update("Revenue", "ha2", revAdjacentPatch);
+            CostTable.Update("Revenue", "ha2", revArea);
 
             CostTable.Update("Net revenue", "ha1", revOneHa - oneHaTotal);
-            CostTable.Update("Net revenue", "ha2", revAdjacentPatch - haAdjacentTotal);
+            CostTable.Update("Net revenue", "ha2", revArea - areaTotal);
 
         }
 
@@ -304,9 +304,9 @@ namespace Solsaren
                 if (value != StemNumPineIC.Value)
                 {
                     StemNumPineIC.Value = value;
-                    // Setting a before share also overwrites the Mix entry used by
-                    // CalculateBiomass; the matching after setter writes the same entry.
-                    Mix[0] = value;
+                    // Setting a before share also overwrites the Mix entry; the matching after
+                    // setter writes the same entry.
+                    Mix[(int)Trees.Pine] = value;
                     OnPropertyChanged("StemNumPine");
                 }
             }
@@ -328,7 +328,7 @@ namespace Solsaren
                 if (value != StemNumSpruceIC.Value)
                 {
                     StemNumSpruceIC.Value = value;
-                    Mix[1] = value;
+                    Mix[(int)Trees.Spruce] = value;
                     OnPropertyChanged("StemNumSpruce");
                 }
             }
@@ -350,7 +350,7 @@ namespace Solsaren
                 if (value != StemNumBroadleafIC.Value)
                 {
                     StemNumBroadleafIC.Value = value;
-                    Mix[2] = value;
+                    Mix[(int)Trees.Broadleaf] = value;
                     OnPropertyChanged("StemNumBroadleaf");
                 }
             }
@@ -384,7 +384,7 @@ namespace Solsaren
                 if (value != StemNumPineAfterIC.Value)
                 {
                     StemNumPineAfterIC.Value = value;
-                    Mix[0] = value;
+                    Mix[(int)Trees.Pine] = value;
                     OnPropertyChanged("StemNumPineAfter");
                 }
             }
@@ -406,7 +406,7 @@ namespace Solsaren
                 if (value != StemNumSpruceAfterIC.Value)
                 {
                     StemNumSpruceAfterIC.Value = value;
-                    Mix[1] = value;
+                    Mix[(int)Trees.Spruce] = value;
                     OnPropertyChanged("StemNumSpruceAfter");
                 }
             }
@@ -428,7 +428,7 @@ namespace Solsaren
                 if (value != StemNumBroadleafAfterIC.Value)
                 {
                     StemNumBroadleafAfterIC.Value = value;
-                    Mix[2] = value;
+                    Mix[(int)Trees.Broadleaf] = value;
                     OnPropertyChanged("StemNumBroadleafAfter");
                 }
             }
@@ -719,8 +719,8 @@ namespace Solsaren
         public override double CalculateTransportingTime(double UT) {
             // The capacity figure passed on depends on whether chips or loose material are
             // carried.
-            int UP = SaleLocation == SaleLocation.PlantGateChip? 36 : 96;
-            return Transporting.TransportingTime(UT, DistanceToPlantGate, UP);
+            int capacity = SaleLocation == SaleLocation.PlantGateChip? 36 : 96;
+            return Transporting.TransportingTime(UT, DistanceToPlantGate, capacity);
         }
         #endregion
 
