@@ -15,9 +15,8 @@ namespace Forest.Model.Stand
             string functionToCall = "BEF" + dominantTree;
             var methodInfo = typeof(BiomassAllocationFraction).GetMethod(functionToCall);
             object[] arguments = new object[] { age };
-            // The methods are static, so the string passed as the target is ignored by Invoke.
             return
-                (BiomassFraction)methodInfo.Invoke("BiomassFraction", arguments);
+                (BiomassFraction)methodInfo.Invoke(null, arguments);
 
         }
 
@@ -29,7 +28,7 @@ namespace Forest.Model.Stand
             string functionToCall = "Biomass" + dominantTree;
             var methodInfo = typeof(BiomassAllocationFraction).GetMethod(functionToCall);
             object[] arguments = new object[] { vol };
-            return (BiomassFraction)methodInfo.Invoke("BiomassFraction", arguments);
+            return (BiomassFraction)methodInfo.Invoke(null, arguments);
         }
 
         public static BiomassFraction BEFPine(int age)

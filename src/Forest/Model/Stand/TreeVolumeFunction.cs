@@ -29,8 +29,7 @@ namespace Forest.Model.Stand {
                 method = type.GetMethod(func);
             }
             object[] param = new object[] { D, H };
-            // The methods are static, so the target argument passed to Invoke is ignored.
-            return (double)method.Invoke("double", param);
+            return (double)method.Invoke(null, param);
         }
 
         /// <summary>
@@ -47,7 +46,7 @@ namespace Forest.Model.Stand {
                 return PineDefault(D, H);
             } else {
                 object[] param = new object[] { D, H };
-                return (double)method.Invoke("double", param);
+                return (double)method.Invoke(null, param);
             }
         }
 
@@ -64,7 +63,7 @@ namespace Forest.Model.Stand {
                 return SpruceDefault(D, H);
             } else {
                 object[] param = new object[] { D, H };
-                return (double)method.Invoke("double", param);
+                return (double)method.Invoke(null, param);
             }
         }
 
@@ -81,7 +80,7 @@ namespace Forest.Model.Stand {
                 return BirchDefault(D, H);
             } else {
                 object[] param = new object[] { D, H };
-                return (double)method.Invoke("double", param);
+                return (double)method.Invoke(null, param);
             }
         }
 
