@@ -67,7 +67,6 @@ namespace Solsaren {
 				using StreamWriter streamWriter = File.CreateText(ConfigFile);
 				XmlSerializer serializer = new XmlSerializer(Config.GetType());
 				serializer.Serialize(streamWriter, Config);
-				streamWriter.Close();
 			}
 		}
 
